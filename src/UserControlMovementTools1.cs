@@ -77,7 +77,7 @@ namespace MovementTools
         Cursor thisControlsCursor;
 
         //	Slides and position
-        private int activeSlideIndex;      //	0 - no slide; 1 - slide 1; 2 - slide 2;
+        private int activeSlideIndex;      //	-1 - no slide; 0 - slide 1; 1 - slide 2; 2 - slide 3
         private int activeCapIndex;        //	0 - no cap; 1 - moving cap 1; 2 - moving cap 2
         private int currentXPos;
         private int currentYPos;
@@ -150,6 +150,10 @@ namespace MovementTools
             InitializeComponent();
 
             this.BackColor = System.Drawing.SystemColors.Control;
+            activeSlideIndex = -1;
+            slideMicronPosition = new float[3, 2];
+            slideZoom = new float[] { 1, 1, 1 };
+            slideScrollXY = new float[3, 2];
         }
 
 
@@ -874,11 +878,9 @@ namespace MovementTools
             slidefilename = filename;
             // The flag tells the paint code to rebuild the overview from file on the next paint.
             redrawOverview = true;       //	needed to redraw overview image
-            String ovname = GetOverviewFilename();
-            // An overview already acquired for this slide takes precedence over the given file
-            // name. When no such file exists, slideovfilename keeps its previous value.
-            if( File.Exists(ovname) )
-                slideovfilename = ovname;
+            // An overview acquired for this slide takes precedence over the given file name
+            // once it exists; the paint code checks for it when it loads the image.
+            slideovfilename = GetOverviewFilename();
             // Dispose the old image before dropping the reference so its GDI handle is released
             // now. The paint code reloads it because the image is null.
             if( pictureBoxRoadmap1.Image != null ) {
@@ -1424,6 +1426,7 @@ namespace MovementTools
 
 			Pen redpen = new Pen(Color.Red);
 			Pen whitepen = new Pen(Color.OrangeRed);
+			VidOverviewRect = new Rectangle(x0, y0, xbox, ybox);
 			g.DrawRectangle(whitepen, x0, y0, xbox, ybox);
 			g.DrawRectangle(redpen, ovx0, ovy0, ovxbox, ovybox);
 			return true;
@@ -1817,6 +1820,59 @@ namespace MovementTools
             pictureBoxO4p.Visible = false;
 		}
 		#region Overview picture box
+		//	Draws the overview of the active slide with the slide border, the video boxes, the drawing items,
+		//	the cap on the slide, the stage position marker and the mosaic selection.
+		private void pictureBoxRoadmap1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+		{
+			if (api == null || activeSlideIndex == -1) return;
+			Graphics g = e.Graphics;
+			if (redrawOverview || pictureBoxRoadmap1.Image == null)
+			{
+				// Only a new zoom or slide resizes the box, so a slide without an overview does not repaint in a loop.
+				if (redrawOverview) CalculateXYScales(out ovMicronPerPixel, out ovMicronPerPixely);
+				String ovname = File.Exists(slideovfilename) ? slideovfilename : slidefilename;
+				if (File.Exists(ovname))
+				{
+					// Copied, so the file is not held open and can be acquired again.
+					using (Image ov = Image.FromFile(ovname))
+						pictureBoxRoadmap1.Image = new Bitmap(ov, (int)(pictureBox1Width * zoom), (int)(pictureBox1Height * zoom));
+				}
+				redrawOverview = false;
+			}
+
+			int sbl, sbt, sbw, sbh;
+			GetSlideDimensions(out sbl, out sbt, out sbw, out sbh);
+			SlideBorderRect = new Rectangle(sbl, sbt, sbw, sbh);
+			DrawDottedRectangle(Color.Blue, g, sbl, sbt, sbw, sbh);
+			UpdateOverlayOnOverview(g, null, true);
+
+			CapOverviewRect = Rectangle.Empty;
+			CapStagePosRect = RectangleF.Empty;
+			CommonTypesParms.containerLocation loc = new CommonTypesParms.containerLocation();
+			int capx, capy;
+			float capxs, capys;
+			if (drawCapOnactiveSlide && api.container.GetContainer(activeCapIndex + 1, CommonTypesParms.containerType.CONTAINER_CAP, ref loc) &&
+				api.ScalePointsFromStageToOverview(activeSlideIndex + 1, out capx, out capy, pictureBoxRoadmap1.Width, pictureBoxRoadmap1.Height,
+				loc.locationX, loc.locationY, out capxs, out capys, ovMicronPerPixel, ovMicronPerPixely))
+			{
+				CapOverviewRect = new Rectangle(capx - radius, capy - radius, radius * 2, radius * 2);
+				CapStagePosRect = new RectangleF(capxs - loc.radius, capys - loc.radius, loc.radius * 2, loc.radius * 2);
+				g.DrawEllipse(Pens.Yellow, CapOverviewRect);
+			}
+
+			if (drawStagePositionMarker)
+			{
+				g.DrawLine(Pens.Red, currentXPos - 6, currentYPos, currentXPos + 6, currentYPos);
+				g.DrawLine(Pens.Red, currentXPos, currentYPos - 6, currentXPos, currentYPos + 6);
+			}
+
+			if (selectionInProcess)
+			{
+				DrawDottedRectangle(Color.White, g, Math.Min(selectionStartPoint.X, selectionLastPoint.X), Math.Min(selectionStartPoint.Y, selectionLastPoint.Y),
+					Math.Abs(selectionLastPoint.X - selectionStartPoint.X), Math.Abs(selectionLastPoint.Y - selectionStartPoint.Y));
+			}
+		}
+
 		//	When MouseDown occurs on the Overview Picture box, mousepos compared with a boolean "1" for slide 1, etc.
 		//	Stage moved to position based on where user clicked (takes mousemoves into consideration)
 		private void pictureBoxRoadmap1_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -1829,6 +1885,7 @@ namespace MovementTools
                 selectionInProcess = true;
                 selectionStartPoint.X = e.X;
                 selectionStartPoint.Y = e.Y;
+                selectionLastPoint = selectionStartPoint;
                 return;
             }
 
@@ -2072,12 +2129,12 @@ namespace MovementTools
                 {
                     //move back to where the image was taken.
                     pictureBoxRoadmap1.Invalidate();
-                    api.hardware.MoveStage(stageMoveType.RELATIVE, xpos1, ypos1, null, out moveErrMsg, true, true);
+                    api.hardware.MoveStage(stageMoveType.POS_ABSOLUTE, xpos1, ypos1, null, out moveErrMsg, true, true);
                     MessageBox.Show(errMsg);
                     return;
                 }
                 pictureBoxRoadmap1.Invalidate();
-                api.hardware.MoveStage(stageMoveType.RELATIVE, xpos1, ypos1, null, out errMsg, true, true);
+                api.hardware.MoveStage(stageMoveType.POS_ABSOLUTE, xpos1, ypos1, null, out errMsg, true, true);
 
                 //now try to create the proper tif file, problem is that bmps don't have enough tag space for settings...
                 api.UpdateStatusBarLog("Stitching tiled image...");
