@@ -13,10 +13,11 @@ namespace CommonTypesParms
         LCM_SLIDE1, LCM_SLIDE2, LCM_SLIDE3
     }
 
+    // SLIDE_TYPE_MACRO is the default: the control starts with Micro chosen and CurrentCapType unset.
     public enum materialType
     {
-        SLIDE_TYPE_UNKNOWN, SLIDE_TYPE_AMEM, SLIDE_TYPE_MEM, SLIDE_TYPE_FRM,
-        SLIDE_TYPE_MACRO, SLIDE_TYPE_HIGHSPEED
+        SLIDE_TYPE_MACRO, SLIDE_TYPE_HIGHSPEED,
+        SLIDE_TYPE_UNKNOWN, SLIDE_TYPE_AMEM, SLIDE_TYPE_MEM, SLIDE_TYPE_FRM
     }
 
     public enum stageMoveType { POS_ABSOLUTE, POS_ABSOLUTE_NO_WAIT_MOSAIC, RELATIVE }

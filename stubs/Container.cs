@@ -30,7 +30,8 @@ namespace Container
         public materialType MaterialType = materialType.SLIDE_TYPE_MACRO;     // the type of caps added from now on
         internal int ActiveCap = 99;                                             // 0-based, 99: none
         readonly Dictionary<int, container> caps = new Dictionary<int, container>();
-        readonly container[] slides = { new container { ID = 1 }, new container { ID = 2 }, new container { ID = 3 } };
+        readonly container[] slides = { new container { ID = 1, MaterialType = materialType.SLIDE_TYPE_UNKNOWN },
+            new container { ID = 2, MaterialType = materialType.SLIDE_TYPE_UNKNOWN }, new container { ID = 3, MaterialType = materialType.SLIDE_TYPE_UNKNOWN } };
 
         public int GetNumberOfContainers() { return Insert.CapPositions; }
 
