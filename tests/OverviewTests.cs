@@ -151,5 +151,26 @@ namespace MovementTools.Tests
                 Assert.Null(host.Get<PictureBox>("pictureBoxRoadmap1").Image);
             }
         }
+
+        [Fact]
+        public void TheQueriesReportTheActiveCapAndSlideAndTheOverviewTiles()
+        {
+            using (Host host = new Host())
+            {
+                int cap, slide, x, y, w, h;
+                float xom, yom;
+                host.Form.Tools.GetCapSlideInfo(out cap, out slide, out x, out y, out w, out h);
+                Assert.Equal(new[] { -1, -1 }, new[] { cap, slide });
+                host.Form.Tools.GetCapSlideInfoMicron(out cap, out slide, out xom, out yom, out w, out h);
+                Assert.Equal(new[] { 100, 0 }, new[] { cap, slide });
+
+                host.Form.Tools.SetActiveCapIndex(2);
+                host.Form.Tools.GetCapSlideInfo(out cap, out slide, out x, out y, out w, out h);
+                Assert.Equal(3, cap);
+
+                Assert.True(host.Form.Tools.GetSlideOverviewInfo(out w, out h, out x, out y));
+                Assert.Equal(new[] { 1920, 640, 58, 43 }, new[] { w, h, x, y });
+            }
+        }
     }
 }
