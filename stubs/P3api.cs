@@ -50,7 +50,8 @@ namespace P3API
                 case msgID.warnMsgMoveingCapAlreadyOnSlideToLoadPos: return "This cap is at its QC station and can't go back to its load position.";
                 case msgID.infoMsgCapDrawnOnSlide: return "A cap is on the slide: the load positions can't be changed now.";
                 case msgID.infoMsgCapMayNotBeMoved: return "This cap may not be moved.";
-                default: return "Remove the caps from the QC stations?";
+                case msgID.promptMoveQCCapsToLoadPos: return "Remove the caps from the QC stations?";
+                default: return id.ToString();
             }
         }
 
