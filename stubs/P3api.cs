@@ -248,13 +248,8 @@ namespace P3API
             using (Bitmap overview = new Bitmap(imageWidth, imageHeight))
             using (Graphics g = Graphics.FromImage(overview))
             {
-                for (int j = 0; j * fieldHeight < usedHeight; j++)
-                    for (int i = 0; i * fieldWidth < usedWidth; i++)
-                    {
-                        if (!hardware.Goto(ox + (i + 0.5f) * fieldWidth, oy + (j + 0.5f) * fieldHeight, out errMsg)) return false;
-                        using (Bitmap frame = hardware.GrabFrame(videoWidth, videoHeight))
-                            g.DrawImage(frame, i * tileWidth, j * tileHeight, tileWidth, tileHeight);
-                    }
+                if (!ScanTiles(g, ox, oy, fieldWidth, fieldHeight, (int)Math.Ceiling(usedWidth / fieldWidth), (int)Math.Ceiling(usedHeight / fieldHeight),
+                    videoWidth, videoHeight, tileWidth, tileHeight, out errMsg)) return false;
                 overview.Save(filename, ImageFormat.Bmp);
             }
             errMsg = "";
@@ -283,23 +278,35 @@ namespace P3API
             }
             Bitmap stitched = new Bitmap(pixelWidth, pixelHeight);
             Graphics g = Graphics.FromImage(stitched);
-            for (int j = 0; j < tilesY; j++)
-                for (int i = 0; i < tilesX; i++)
-                {
-                    if (!hardware.Goto(x + (i + 0.5f) * fieldWidth, y + (j + 0.5f) * fieldHeight, out errMsg))
-                    {
-                        g.Dispose();
-                        stitched.Dispose();
-                        return false;
-                    }
-                    using (Bitmap frame = hardware.GrabFrame(videoWidth, videoHeight))
-                        g.DrawImage(frame, i * videoWidth, j * videoHeight, videoWidth, videoHeight);
-                }
+            if (!ScanTiles(g, x, y, fieldWidth, fieldHeight, tilesX, tilesY, videoWidth, videoHeight, videoWidth, videoHeight, out errMsg))
+            {
+                g.Dispose();
+                stitched.Dispose();
+                return false;
+            }
             picture = stitched;
             pictureGraphics = g;
             errMsg = "";
             Console.WriteLine("Tiled image of {0} x {1} tiles taken", tilesX, tilesY);
             OnChanged();
+            return true;
+        }
+
+        /// <summary>
+        /// Steps the stage over tilesX x tilesY fields from the corner (x, y), drawing each frame into g at tileWidth x tileHeight;
+        /// false with a message past the stage's travel.
+        /// </summary>
+        bool ScanTiles(Graphics g, float x, float y, float fieldWidth, float fieldHeight, int tilesX, int tilesY,
+            int videoWidth, int videoHeight, int tileWidth, int tileHeight, out string errMsg)
+        {
+            errMsg = "";
+            for (int j = 0; j < tilesY; j++)
+                for (int i = 0; i < tilesX; i++)
+                {
+                    if (!hardware.Goto(x + (i + 0.5f) * fieldWidth, y + (j + 0.5f) * fieldHeight, out errMsg)) return false;
+                    using (Bitmap frame = hardware.GrabFrame(videoWidth, videoHeight))
+                        g.DrawImage(frame, i * tileWidth, j * tileHeight, tileWidth, tileHeight);
+                }
             return true;
         }
 
