@@ -1808,16 +1808,15 @@ namespace MovementTools
             dig.graphicscenterx = 0;
             dig.graphicscentery = 0;
 
-            // The "cap present" images start hidden, matching the initial all-false CapAtLoad and
-            // CapAtQC flags.
-            pictureBoxL1p.Visible = false;
-            pictureBoxL2p.Visible = false;
-            pictureBoxL3p.Visible = false;
-            pictureBoxL4p.Visible = false;
-            pictureBoxO1p.Visible = false;
-            pictureBoxO2p.Visible = false;
-            pictureBoxO3p.Visible = false;
-            pictureBoxO4p.Visible = false;
+            // The "cap present" images follow the CapAtLoad and CapAtQC flags that CheckCaps set above.
+            pictureBoxL1p.Visible = CapAtLoad[0];
+            pictureBoxL2p.Visible = CapAtLoad[1];
+            pictureBoxL3p.Visible = CapAtLoad[2];
+            pictureBoxL4p.Visible = CapAtLoad[3];
+            pictureBoxO1p.Visible = CapAtQC[0];
+            pictureBoxO2p.Visible = CapAtQC[1];
+            pictureBoxO3p.Visible = CapAtQC[2];
+            pictureBoxO4p.Visible = CapAtQC[3];
 		}
 		#region Overview picture box
 		//	Draws the overview of the active slide with the slide border, the video boxes, the drawing items,

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using CommonTypesParms;
 using Xunit;
 
 namespace MovementTools.Tests
@@ -31,6 +32,23 @@ namespace MovementTools.Tests
 
                 Assert.False(host.Get<GroupBox>("groupBoxLoad").Visible || host.Get<GroupBox>("groupBoxOffload").Visible);
                 Assert.False(host.Get<MenuItem>("menuItem6").Enabled);
+            }
+        }
+
+        [Fact]
+        public void CapsAlreadyAtALoadOrQCStationShowAsPresentAndStayToggleable()
+        {
+            using (Host host = new Host(api =>
+            {
+                api.container.AddCap(1, true, true, materialType.SLIDE_TYPE_MACRO);
+                api.container.AddCap(2, true, false, materialType.SLIDE_TYPE_MACRO);
+            }))
+            {
+                Assert.True(host.Get<PictureBox>("pictureBoxL1p").Visible && host.Get<PictureBox>("pictureBoxO2p").Visible);
+                Assert.False(host.Get<PictureBox>("pictureBoxL1").Visible || host.Get<PictureBox>("pictureBoxO2").Visible);
+
+                host.Click("pictureBoxL1p");
+                Assert.True(host.Get<PictureBox>("pictureBoxL1").Visible);
             }
         }
     }
