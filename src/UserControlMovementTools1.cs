@@ -919,6 +919,7 @@ namespace MovementTools
             Pen pen = new Pen(c);
             pen.Width = 2f;
             g.DrawRectangle(pen, startx, starty, w, h);
+            pen.Dispose();
         }
 
         /// <summary>
@@ -1305,8 +1306,8 @@ namespace MovementTools
 
                 float afterx, aftery;
                 api.hardware.GetCurrentStagePositionEx(out afterx, out aftery, true, true);
-                // The stage is moved back only when both axes differ from the starting position.
-                if (afterx != beforex && aftery != beforey)
+                // The stage is moved back when either axis differs from the starting position.
+                if (afterx != beforex || aftery != beforey)
                     api.hardware.MoveStage(stageMoveType.POS_ABSOLUTE, beforex, beforey, null, out ErrMsg, true, true);
             }
 			finally
@@ -1429,6 +1430,8 @@ namespace MovementTools
 			VidOverviewRect = new Rectangle(x0, y0, xbox, ybox);
 			g.DrawRectangle(whitepen, x0, y0, xbox, ybox);
 			g.DrawRectangle(redpen, ovx0, ovy0, ovxbox, ovybox);
+			redpen.Dispose();
+			whitepen.Dispose();
 			return true;
 		}
 
