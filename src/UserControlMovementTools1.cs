@@ -1163,15 +1163,15 @@ namespace MovementTools
             sbw = newpicboxwidth;
             sbh = newpicboxheight;
 
-            float l, t, pbW, pbH;
-            // Slide numbers are 1-based here. The four outputs are in microns and are assigned by
-            // position.
-            api.container.GetLCMOffsets(activeSlideIndex + 1, out t, out l, out pbW, out pbH, true);        //	Data in Microns
+            float top, bottom, left, right;
+            // Slide numbers are 1-based here. The four outputs are the slide's top, bottom, left
+            // and right margins in microns.
+            api.container.GetLCMOffsets(activeSlideIndex + 1, out top, out bottom, out left, out right, true);        //	Data in Microns
             // left, top, width, height
-            float trueleft = pbW - heightLeft;       
-            float truetop = t - widthTop;
-            float usedWidth = slideWidth - (pbW+pbH);        //	From api (in microns)
-            float usedHeight = slideHeight - (t+l);        //	From api (in microns)
+            float trueleft = left - heightLeft;       
+            float truetop = top - widthTop;
+            float usedWidth = slideWidth - (left+right);        //	From api (in microns)
+            float usedHeight = slideHeight - (top+bottom);        //	From api (in microns)
             float whiteleft = 0;
             float whitetop = 0;
 
