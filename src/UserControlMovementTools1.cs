@@ -1096,11 +1096,11 @@ namespace MovementTools
 
             // Truncating to whole pixels changes the box size slightly. The scale is then
             // recomputed from the integer box, so a tile maps to an exact number of pixels.
-            int Xmicronperpixel = (int)VidBoxx;
-            int Ymicronperpixel = (int)VidBoxy;
+            int wholeVidBoxx = (int)VidBoxx;
+            int wholeVidBoxy = (int)VidBoxy;
 
-            ovscalex = videoCFWidth / (float)Xmicronperpixel;
-            ovscaley = videoCFHeight / (float)Ymicronperpixel;
+            ovscalex = videoCFWidth / (float)wholeVidBoxx;
+            ovscaley = videoCFHeight / (float)wholeVidBoxy;
         }
 
         //zoom width, height in micron to fit both the x and y necessary to fit the picturBox after zooming
