@@ -78,7 +78,7 @@ namespace MovementTools
 
         //	Slides and position
         private int activeSlideIndex;      //	-1 - no slide; 0 - slide 1; 1 - slide 2; 2 - slide 3
-        private int activeCapIndex;        //	0 - no cap; 1 - moving cap 1; 2 - moving cap 2
+        private int activeCapIndex;        //	99 or -1 - no cap; 0 - cap 1; 1 - cap 2; ...
         private int currentXPos;
         private int currentYPos;
         private System.Drawing.Point slide1StagePosition;
