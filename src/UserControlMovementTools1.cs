@@ -1063,7 +1063,7 @@ namespace MovementTools
                 // For example, a height of 25000 µm, a box height of 160 px and a radius of 1000
                 // µm give 2000 / 25000 * 160 / 2 = 6.4, which becomes 6 px.
                 float overviewWidth = slideHeight - widthTop - widthBottom;     //using slide height because the picture is printed vertically for the user to see
-                float ovRadius = (radius * 2) / (float)overviewWidth * (float)pictureBoxRoadmap1.Height / 2;
+                float ovRadius = (radius * 2) / overviewWidth * pictureBoxRoadmap1.Height / 2;
                 radius = (int)ovRadius;
             }
         }
@@ -1081,26 +1081,26 @@ namespace MovementTools
             float h = slideHeight - widthTop - widthBottom;
 
             // the following will scale down till one fits in the images completely
-            float micronperpixx = w / (float)pictureBoxRoadmap1.Width;
-            float micronperpixy = h / (float)pictureBoxRoadmap1.Height;
+            float micronperpixx = w / pictureBoxRoadmap1.Width;
+            float micronperpixy = h / pictureBoxRoadmap1.Height;
             // Takes the larger of the two microns-per-pixel values so the whole slide fits on both
             // axes. For example, 75000 µm over 480 px and 25000 µm over 160 px both give 156.25.
             ovMicronPerPixel = (micronperpixx > micronperpixy) ? micronperpixx : micronperpixy;
 
             //do the math based on filling the overview image with the video
-            float videoCFWidth = (float)-this.videoWidth / this.pixelmicron2x;
-            float videoCFHeight = (float)-this.videoHeight / this.pixelmicron2x;
+            float videoCFWidth = -this.videoWidth / this.pixelmicron2x;
+            float videoCFHeight = -this.videoHeight / this.pixelmicron2x;
 
-            float VidBoxx = (float)videoCFWidth / ovMicronPerPixel;
-            float VidBoxy = (float)videoCFHeight / ovMicronPerPixel;
+            float VidBoxx = videoCFWidth / ovMicronPerPixel;
+            float VidBoxy = videoCFHeight / ovMicronPerPixel;
 
             // Truncating to whole pixels changes the box size slightly. The scale is then
             // recomputed from the integer box, so a tile maps to an exact number of pixels.
             int wholeVidBoxx = (int)VidBoxx;
             int wholeVidBoxy = (int)VidBoxy;
 
-            ovscalex = videoCFWidth / (float)wholeVidBoxx;
-            ovscaley = videoCFHeight / (float)wholeVidBoxy;
+            ovscalex = videoCFWidth / wholeVidBoxx;
+            ovscaley = videoCFHeight / wholeVidBoxy;
         }
 
         //zoom width, height in micron to fit both the x and y necessary to fit the picturBox after zooming
@@ -1118,19 +1118,19 @@ namespace MovementTools
             {
                 return false;
             }
-            int newpicboxwidth = (int)(pictureBox1Width * zoom);
-            int newpicboxheight = (int)(pictureBox1Height * zoom);
+            int newpicboxwidth = pictureBox1Width * zoom;
+            int newpicboxheight = pictureBox1Height * zoom;
 
-            float videoCWidth = (float)-this.videoWidth / this.pixelmicron2x;
-            float videoCHeight = (float)-this.videoHeight / this.pixelmicron2x;
+            float videoCWidth = -this.videoWidth / this.pixelmicron2x;
+            float videoCHeight = -this.videoHeight / this.pixelmicron2x;
 
 
             float w = slideWidth - heightLeft - heightRight;
             float h = slideHeight - widthTop - widthBottom;
 
             // the following will scale down till one fits in the images completely
-            float micronperpixx = w / ((float)newpicboxwidth);
-            float micronperpixy = h / ((float)newpicboxheight);
+            float micronperpixx = w / newpicboxwidth;
+            float micronperpixy = h / newpicboxheight;
             // A single scale is used for both axes at this point. The per-axis values are only
             // recomputed after rounding the tile size.
             scalex = (micronperpixx > micronperpixy) ? micronperpixx : micronperpixy;       //one has to be 1
@@ -1205,14 +1205,14 @@ namespace MovementTools
             zoomvid = 1;
             float micronportion = 1 / microndist;
 
-            float videoCFWidth = (float)this.videoWidth * micronportion;
-            float videoCFHeight = (float)this.videoHeight * micronportion;
+            float videoCFWidth = this.videoWidth * micronportion;
+            float videoCFHeight = this.videoHeight * micronportion;
             xbox = System.Convert.ToInt32(videoCFWidth / ovMicronPerPixel);
             ybox = System.Convert.ToInt32(videoCFHeight / ovMicronPerPixely);
 
             float ovmicronportion = 1 / microndist;
-            float ovvideoCFWidth = (float)this.videoWidth * ovmicronportion;
-            float ovvideoCFHeight = (float)this.videoHeight * ovmicronportion;
+            float ovvideoCFWidth = this.videoWidth * ovmicronportion;
+            float ovvideoCFHeight = this.videoHeight * ovmicronportion;
             // The box is placed by subtracting half its size in microns from the centre position
             // before converting to pixels.
             x0 = System.Convert.ToInt32((currentXmicron - ovvideoCFWidth / 2) / ovMicronPerPixel);
@@ -1221,14 +1221,14 @@ namespace MovementTools
             // Dividing by mag shrinks the second box to the field seen through the current
             // objective.
             micronportion = micronportion / mag;
-            videoCFWidth = (float)this.videoWidth * micronportion;
-            videoCFHeight =(float)this.videoHeight * micronportion;
+            videoCFWidth = this.videoWidth * micronportion;
+            videoCFHeight =this.videoHeight * micronportion;
             oxbox = System.Convert.ToInt32(videoCFWidth / ovMicronPerPixel);
             oybox = System.Convert.ToInt32(videoCFHeight / ovMicronPerPixely);
 
             ovmicronportion = ovmicronportion / mag;
-            ovvideoCFWidth = (float)this.videoWidth * ovmicronportion;
-            ovvideoCFHeight = (float)this.videoHeight * ovmicronportion;
+            ovvideoCFWidth = this.videoWidth * ovmicronportion;
+            ovvideoCFHeight = this.videoHeight * ovmicronportion;
 
             ox0 = System.Convert.ToInt32((currentXmicron - ovvideoCFWidth / 2) / ovMicronPerPixel);
             oy0 = System.Convert.ToInt32((currentYmicron - ovvideoCFHeight / 2) / ovMicronPerPixely);
@@ -1544,9 +1544,9 @@ namespace MovementTools
             if (stitchbm.Width > 2560 &&
                 stitchbm.Height > 2048)
             {
-                scaleDownFactor = (float)stitchbm.Width / 2560f;
+                scaleDownFactor = stitchbm.Width / 2560f;
             }
-            Image saveImage = (Image)stitchbm.GetThumbnailImage((int)(stitchbm.Width / scaleDownFactor), (int)(stitchbm.Height / scaleDownFactor), null, IntPtr.Zero);
+            Image saveImage = stitchbm.GetThumbnailImage((int)(stitchbm.Width / scaleDownFactor), (int)(stitchbm.Height / scaleDownFactor), null, IntPtr.Zero);
             if (File.Exists(fileName))
                 File.Delete(fileName);
 
@@ -2110,8 +2110,8 @@ namespace MovementTools
                 api.hardware.GetCurrentStagePosition(out xpos1, out ypos1, true);
 
                 //calc param for the acqusition
-                int tileCountW = (int)(Math.Ceiling((double)(acqWidth / api.hardware.PixelToMicron(this.videoWidth))));
-                int tileCountH = (int)(Math.Ceiling((double)(acqHeight / api.hardware.PixelToMicron(this.videoHeight))));
+                int tileCountW = (int)(Math.Ceiling(acqWidth / api.hardware.PixelToMicron(this.videoWidth)));
+                int tileCountH = (int)(Math.Ceiling(acqHeight / api.hardware.PixelToMicron(this.videoHeight)));
                 int tileCount = tileCountW * tileCountH;
                 api.UpdateStatusBarLog("MT-UC calc tiles = " + tileCount);
                 // The memory check uses the full mosaic size in pixels, before any tile is taken.
