@@ -1172,11 +1172,9 @@ namespace MovementTools
             float truetop = top - widthTop;
             float usedWidth = slideWidth - (left+right);        //	From api (in microns)
             float usedHeight = slideHeight - (top+bottom);        //	From api (in microns)
-            float whiteleft = 0;
-            float whitetop = 0;
 
-            sbl = (int)(trueleft / ovMicronPerPixel - whiteleft);
-            sbt = (int)(truetop / ovMicronPerPixel - whitetop);
+            sbl = (int)(trueleft / ovMicronPerPixel);
+            sbt = (int)(truetop / ovMicronPerPixel);
             sbw = (int)(usedWidth / ovMicronPerPixel);
             sbh = (int)(usedHeight / ovMicronPerPixel);
             // The box height is the slide height plus twice the top margin plus 5 px, capped at
@@ -1528,9 +1526,7 @@ namespace MovementTools
 				MessageBox.Show("Error saving tif file " + ex.Message);
 			}
 			stitchG.Dispose();
-            stitchG = null;
 			stitchbm.Dispose();
-            stitchbm = null;
         }
 
         /// <summary>
@@ -1911,8 +1907,7 @@ namespace MovementTools
                     }
                     System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
                     // calculate the offset for the whitespace
-                    int wspacex = e.X;
-                    int wspacey = e.Y;
+                    int wspacex, wspacey;
                     AdjustPixelsBasedOnZoomedScrolling(e.X, e.Y, out wspacex, out wspacey, false);
                     this.api.ScalePointsFromOverviewToSlide(wspacex, wspacey, pictureBoxRoadmap1.Width,
                         pictureBoxRoadmap1.Height, out xs, out ys, this.ovMicronPerPixel, this.ovMicronPerPixely);
@@ -2084,14 +2079,11 @@ namespace MovementTools
                 int ey = selectionStartPoint.Y > selectionLastPoint.Y ? selectionStartPoint.Y : selectionLastPoint.Y;
 
                 // calculate the offset for the whitespace
-                int wspacex = sx;
-                int wspacey = sy;
+                int wspacex, wspacey;
                 float xs, ys, xe, ye;
                 AdjustPixelsBasedOnZoomedScrolling(sx, sy, out wspacex, out wspacey, false);
                 this.api.ScalePointsFromOverviewToSlide(wspacex, wspacey, pictureBoxRoadmap1.Width,
                     pictureBoxRoadmap1.Height, out xs, out ys, this.ovMicronPerPixel, this.ovMicronPerPixely);
-                wspacex = ex;
-                wspacey = ey;
                 AdjustPixelsBasedOnZoomedScrolling(ex, ey, out wspacex, out wspacey, false);
                 this.api.ScalePointsFromOverviewToSlide(wspacex, wspacey, pictureBoxRoadmap1.Width,
                     pictureBoxRoadmap1.Height, out xe, out ye, this.ovMicronPerPixel, this.ovMicronPerPixely);
@@ -2600,16 +2592,14 @@ namespace MovementTools
 
         private bool processCapTypeChange()
         {
-            int loop, update;
             // Caps 1 to 4 are updated, and so is the default type for caps added later.
-            for (loop = update = 0; loop < 4; loop++)
+            for (int loop = 0; loop < 4; loop++)
             {
                 Container.container ctObj = api.container.GetContainer(loop+1, CommonTypesParms.containerType.CONTAINER_CAP);
                 //We can reset these inside the containers
                 if (ctObj != null)
                 {
                     ctObj.MaterialType = CurrentCapType;
-                    update++;
                 }
             }
             api.container.MaterialType = CurrentCapType;
